@@ -12,5 +12,5 @@ PGPASSWORD=hospital psql -q -h 127.0.0.1 -U hospital -d hospital -v ON_ERROR_STO
 pkill -f SqlServer/bin/out || true
 dotnet build stubs/SqlServer -o stubs/SqlServer/bin/out
 setsid dotnet stubs/SqlServer/bin/out/SqlServer.dll >stubs/SqlServer.log 2>&1 </dev/null &
-for i in $(seq 60); do (echo >/dev/tcp/127.0.0.1/1433) 2>/dev/null && exit 0; sleep 1; done
+for i in $(seq 60); do (echo >/dev/tcp/127.0.0.1/${TDS_PORT:-1433}) 2>/dev/null && exit 0; sleep 1; done
 cat stubs/SqlServer.log; exit 1
